@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -5,23 +6,24 @@ using VocaluxeLib;
 using VocaluxeLib.Menu;
 using VocaluxeLib.PartyModes;
 using VocaluxeLib.PartyModes.TeamSurvival;
+using VocaluxeLib.Screens;
 using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TeamSurvival.Tests
 {
-    /// <summary>Fresh host state with five profiles, songs and a playlist, and the mode loaded as the host loads it.</summary>
+    /// <summary>Fresh host state with eight profiles, songs and a playlist, and the mode loaded as the host loads it.</summary>
     public abstract class CHostTest
     {
         protected readonly CPartyModeTeamSurvival Mode;
+        protected readonly List<Guid> Ids;
 
         protected CHostTest()
         {
             CBase.Reset();
-            CBase.Game.Random = new System.Random(7);
-            foreach (var name in new[] { "Ann", "Ben", "Cleo", "Dan", "Eve" })
+            CBase.Game.Random = new Random(7);
+            foreach (var name in new[] { "Ann", "Ben", "Cleo", "Dan", "Eve", "Fay", "Gus", "Hal" })
                 CBase.Profiles.Add(name, name.ToLower() + ".png");
+            Ids = CBase.Profiles.All.Select(profile => profile.ID).ToList();
             CBase.Songs.Add("The Lanterns", "Harbour Lights", "Pop", true, false);
             CBase.Songs.Add("The Lanterns", "Paper Moon", "Pop", true, true);
             CBase.Songs.Add("Mira Vale", "Northern Sky", "Rock", true, false);
@@ -34,6 +36,7 @@ namespace TeamSurvival.Tests
         protected static IMenu Screen => CBase.Graphics.CurrentScreen;
         protected static string ScreenName => Screen.Describe()[0];
         protected static List<string> Shown => Screen.Describe();
+        protected static string ShownLine(string part) => Shown.Single(line => line.Contains(part));
 
         protected static void Press(params Keys[] keys)
         {
@@ -50,6 +53,29 @@ namespace TeamSurvival.Tests
             CBase.Graphics.Update();
         }
 
-        protected static string ShownLine(string start) => Shown.Single(line => line.Contains(start));
+        /// <summary>Through Config, Songs and Names, as set in GameData beforehand, to the main screen.</summary>
+        protected void StartGame(int team1, int team2, int hearts = 2)
+        {
+            Mode.GameData.NumHearts = hearts;
+            Mode.GameData.ProfileIdsTeam1 = Ids.Take(team1).ToList();
+            Mode.GameData.ProfileIdsTeam2 = Ids.Skip(team1).Take(team2).ToList();
+            Mode.GameData.NumPlayerTeam1 = team1;
+            Mode.GameData.NumPlayerTeam2 = team2;
+            Press(Keys.Down, Keys.Down, Keys.Down, Keys.Return);
+            Press(Keys.Up, Keys.Up, Keys.Return);
+            Press(Keys.Up, Keys.Up, Keys.Return);
+            Assert.Equal("CPartyScreenTeamSurvivalMain", ScreenName);
+        }
+
+        /// <summary>Next round on the main screen, the picked song sung (unless a medley), then these points for each song.</summary>
+        protected static void SingDuel(params double[] points)
+        {
+            Press(Keys.Return);
+            (Screen as CScreenSong)?.Sing();
+            CBase.Graphics.Update();
+            for (var i = 0; i < points.Length; i += 2)
+                ((CScreenSing)Screen).EnterPoints(points[i], points[i + 1]);
+            CBase.Graphics.Update();
+        }
     }
 }
