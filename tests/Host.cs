@@ -53,15 +53,16 @@ namespace TeamSurvival.Tests
             CBase.Graphics.Update();
         }
 
-        /// <summary>Through Config, Songs and Names, as set in GameData beforehand, to the main screen.</summary>
+        /// <summary>Through Config with these hearts, then Songs and Names as set in GameData beforehand, to the main screen.</summary>
         protected void StartGame(int team1, int team2, int hearts = 2)
         {
-            Mode.GameData.NumHearts = hearts;
             Mode.GameData.ProfileIdsTeam1 = Ids.Take(team1).ToList();
             Mode.GameData.ProfileIdsTeam2 = Ids.Skip(team1).Take(team2).ToList();
             Mode.GameData.NumPlayerTeam1 = team1;
             Mode.GameData.NumPlayerTeam2 = team2;
-            Press(Keys.Down, Keys.Down, Keys.Down, Keys.Return);
+            Press(Keys.Down);
+            Press(Enumerable.Repeat(hearts < 2 ? Keys.Left : Keys.Right, Math.Abs(hearts - 2)).ToArray());
+            Press(Keys.Down, Keys.Down, Keys.Return);
             Press(Keys.Up, Keys.Up, Keys.Return);
             Press(Keys.Up, Keys.Up, Keys.Return);
             Assert.Equal("CPartyScreenTeamSurvivalMain", ScreenName);

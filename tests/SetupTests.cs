@@ -111,6 +111,8 @@ namespace TeamSurvival.Tests
             Press(Keys.Right, Keys.Return);
             Assert.Equal("CPartyScreenTeamSurvivalMain", ScreenName);
             Assert.Equal(new[] { 1, 5, 3, 2 }, Mode.GameData.Players.Select(player => player.Hearts));
+            Press(Keys.Escape);
+            Assert.Equal("CPartyScreenTeamSurvivalHearts", ScreenName);
         }
     }
 }
