@@ -127,7 +127,7 @@ namespace TeamSurvival.Tests
             StartGame(1, 1);
             var duel = Mode.CurrentDuel;
             SingDuel(100, 0, 0, 60);
-            var first = CBase.Game.GetPoints().NumRounds == 2 ? SungSongs : null;
+            var first = SungSongs;
             Assert.Equal(new[] { 50, 30 }, duel.Scores);
             Assert.Equal(new[] { 2, 1 }, Mode.GameData.Players.Select(player => player.Hearts));
             SingDuel(1, 2, 1, 2);
