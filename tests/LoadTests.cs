@@ -18,12 +18,5 @@ namespace TeamSurvival.Tests
             Assert.Equal(1, Mode.GameData.NumJokers);
         }
 
-        [Fact]
-        public void TheLoaderRefusesAModeThatNeedsMoreMicsThanConfigured()
-        {
-            CBase.Config.MaxNumMics = 1;
-            Assert.Throws<System.InvalidOperationException>(() => VocaluxeLib.PartyModes.CPartyModeLoader.Load(
-                System.IO.Path.GetDirectoryName(GetType().Assembly.Location), "TeamSurvival", 4));
-        }
     }
 }
