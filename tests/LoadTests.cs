@@ -17,6 +17,5 @@ namespace TeamSurvival.Tests
             Assert.Equal(2, Mode.GameData.NumHearts);
             Assert.Equal(1, Mode.GameData.NumJokers);
         }
-
     }
 }
