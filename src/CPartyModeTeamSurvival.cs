@@ -458,8 +458,8 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                 // restarts at zero.
                 teams[i] = GetTeam(i).Where(player => !player.IsOut).ToList();
                 teams[i].Shuffle();
-                foreach (var players in teams[i])
-                    players.DuelsInPass = 0;
+                foreach (var player in teams[i])
+                    player.DuelsInPass = 0;
                 maxCount = Math.Max(maxCount, teams[i].Count);
             }
 
@@ -470,7 +470,6 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
 
             for (var teamNr = 0; teamNr < TeamCount; teamNr++)
             {
-                // 2. if one and same player occurs more then once count the list up with additional players until each team has the same number
                 var players = new List<CSurvivalPlayer>(teams[teamNr]);
                 // Pad the smaller team with reshuffled copies of itself. Example: 2 players
                 // against 5 grows to 6 entries, and only the first 5 are used.
