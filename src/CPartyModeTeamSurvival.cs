@@ -103,7 +103,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
         public override int MaxPlayers
         {
             // Two teams of at most MaxPlayersInTeam each.
-            get { return 16; }
+            get { return TeamCount * MaxPlayersInTeam; }
         }
 
         public override int MinTeams
@@ -605,10 +605,10 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             CBase.Game.Reset();
             CBase.Game.ClearSongs();
 
-            CBase.Game.SetNumPlayer(2);
+            CBase.Game.SetNumPlayer(TeamCount);
             var players = CBase.Game.GetPlayers();
             var duel = CurrentDuel;
-            if (players == null || players.Length < 2 || duel == null)
+            if (players == null || players.Length < TeamCount || duel == null)
                 return false;
 
             // The game player slot equals the team number.

@@ -90,13 +90,13 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             _SelectSlides[_SelectSlideNumHearts].Clear();
             // The values run from 1 to 5, so the slide index is one less than the hearts count
             // (index 2 means 3 hearts). _UpdateSlides relies on this.
-            for (int i = 1; i <= 5; i++)
+            for (int i = 1; i <= CPartyModeTeamSurvival.MaxHearts; i++)
                 _SelectSlides[_SelectSlideNumHearts].AddValue(i.ToString());
             _SelectSlides[_SelectSlideNumHearts].SelectedValue = _PartyMode.GameData.NumHearts.ToString();
 
             _SelectSlides[_SelectSlideNumJokers].Clear();
             // The values run from 0 to 3, so the slide index equals the joker count.
-            for (int i = 0; i <= 3; i ++)
+            for (int i = 0; i <= CPartyModeTeamSurvival.MaxJokers; i++)
                 _SelectSlides[_SelectSlideNumJokers].AddValue(i.ToString());
             _SelectSlides[_SelectSlideNumJokers].SelectedValue = _PartyMode.GameData.NumJokers.ToString();
         }

@@ -62,14 +62,14 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             // 16 rows is 2 teams of at most 8, matching the cap in OnShow. Rows are built once
             // here and reused on each show. Each row has 5 hearts, the upper limit enforced in
             // _ChangeHearts.
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < CPartyModeTeamSurvival.TeamCount * CPartyModeTeamSurvival.MaxPlayersInTeam; i++)
             {
                 var row = new CHeartsRow
                 {
                     Highlight = CMenu.GetNewStatic(_Statics[_StaticRowHighlight]),
                     Avatar = CMenu.GetNewStatic(_Statics[_StaticRowAvatar]),
                     Name = CMenu.GetNewText(_Texts[_TextRowName]),
-                    Hearts = new CStatic[5]
+                    Hearts = new CStatic[CPartyModeTeamSurvival.MaxHearts]
                 };
 
                 row.Avatar.Aspect = EAspect.LetterBox;
@@ -78,7 +78,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                 _AddStatic(row.Avatar);
                 _AddText(row.Name);
 
-                for (int h = 0; h < 5; h++)
+                for (int h = 0; h < CPartyModeTeamSurvival.MaxHearts; h++)
                 {
                     row.Hearts[h] = CMenu.GetNewStatic(_Statics[_StaticHeart]);
                     _AddStatic(row.Hearts[h]);
@@ -104,7 +104,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             for (int tix = 0; tix < teams.Length; tix++)
             {
                 // Players past the eighth in a team get no row.
-                for (int i = 0; i < teams[tix].Count && i < 8; i++)
+                for (int i = 0; i < teams[tix].Count && i < CPartyModeTeamSurvival.MaxPlayersInTeam; i++)
                 {
                     var row = _Rows[_NumRowsUsed++];
                     row.ProfileId = teams[tix][i];
@@ -205,7 +205,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                 for (int r = 0; r < _NumRowsUsed; r++)
                 {
                     var row = _Rows[r];
-                    for (int h = 0; h < 5; h++)
+                    for (int h = 0; h < CPartyModeTeamSurvival.MaxHearts; h++)
                     {
                         if (CHelper.IsInBounds(row.Hearts[h].Rect, mouseEvent))
                         {
@@ -270,7 +270,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                 return;
 
             // Values outside 1 to 5 are clamped: 0 becomes 1 and 6 becomes 5.
-            hearts = Math.Max(1, Math.Min(5, hearts));
+            hearts = Math.Max(1, Math.Min(CPartyModeTeamSurvival.MaxHearts, hearts));
             _PartyMode.GameData.PlayerHearts[_Rows[row].ProfileId] = hearts;
             _UpdateRows();
         }

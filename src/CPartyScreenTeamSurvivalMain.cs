@@ -89,7 +89,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             _Cards = new List<CPlayerCard>();
             // Fixed pool of 16 cards with 5 heart slots each. _BuildCards fills them in order, so
             // players past the sixteenth and hearts past the fifth get no widget.
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < CPartyModeTeamSurvival.TeamCount * CPartyModeTeamSurvival.MaxPlayersInTeam; i++)
             {
                 CPlayerCard card = new CPlayerCard
                 {
@@ -97,15 +97,15 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                     Box = CMenu.GetNewStatic(_Statics[_StaticCardBox]),
                     Avatar = CMenu.GetNewStatic(_Statics[_StaticCardAvatar]),
                     Name = CMenu.GetNewText(_Texts[_TextCardName]),
-                    Hearts = new CStatic[5],
-                    HeartRects = new SRectF[5]
+                    Hearts = new CStatic[CPartyModeTeamSurvival.MaxHearts],
+                    HeartRects = new SRectF[CPartyModeTeamSurvival.MaxHearts]
                 };
                 card.Avatar.Aspect = EAspect.LetterBox;
                 _AddStatic(card.Active);
                 _AddStatic(card.Box);
                 _AddStatic(card.Avatar);
                 _AddText(card.Name);
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < CPartyModeTeamSurvival.MaxHearts; j++)
                 {
                     card.Hearts[j] = CMenu.GetNewStatic(_Statics[_StaticHeart]);
                     _AddStatic(card.Hearts[j]);
@@ -116,7 +116,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             _Survivors = new List<CStatic>();
             // Pool of 8 avatars for the champion's surviving players. Only as many as there are
             // survivors are made visible.
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < CPartyModeTeamSurvival.MaxPlayersInTeam; i++)
             {
                 CStatic survivor = CMenu.GetNewStatic(_Statics[_StaticCardAvatar]);
                 survivor.Aspect = EAspect.LetterBox;
@@ -316,7 +316,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
         private void _BuildCards()
         {
             int card = 0;
-            for (int team = 0; team < 2; team++)
+            for (int team = 0; team < CPartyModeTeamSurvival.TeamCount; team++)
             {
                 List<CSurvivalPlayer> players = _PartyMode.GetTeam(team);
                 for (int i = 0; i < players.Count && card < _Cards.Count; i++)
@@ -387,7 +387,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                 }
             }
 
-            for (int team = 0; team < 2; team++)
+            for (int team = 0; team < CPartyModeTeamSurvival.TeamCount; team++)
             {
                 CText text = _Texts[team == 0 ? _TextTeam1 : _TextTeam2];
                 text.Text = _GetTeamName(team);

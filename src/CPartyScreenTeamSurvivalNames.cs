@@ -31,7 +31,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                 _PartyMode.GameData.ProfileIdsTeam2.RemoveAt(_PartyMode.GameData.ProfileIdsTeam2.Count - 1);
 
             // Two teams: the total player count followed by the size of each team.
-            SetPartyModeData(2, _PartyMode.GameData.NumPlayerTeam1 + _PartyMode.GameData.NumPlayerTeam2,
+            SetPartyModeData(CPartyModeTeamSurvival.TeamCount, _PartyMode.GameData.NumPlayerTeam1 + _PartyMode.GameData.NumPlayerTeam2,
                 new[] { _PartyMode.GameData.NumPlayerTeam1, _PartyMode.GameData.NumPlayerTeam2 });
 
             List<Guid>[] idLists = { _PartyMode.GameData.ProfileIdsTeam1, _PartyMode.GameData.ProfileIdsTeam2 };
@@ -59,12 +59,12 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
         {
             // GameData is only overwritten when the selection holds exactly two teams. Otherwise
             // the previous values stay.
-            if (_TeamList.Length == 2)
+            if (_TeamList.Length == CPartyModeTeamSurvival.TeamCount)
             {
                 _PartyMode.GameData.ProfileIdsTeam1 = _TeamList[0];
                 _PartyMode.GameData.ProfileIdsTeam2 = _TeamList[1];
             }
-            if (_NumPlayerTeams.Length == 2)
+            if (_NumPlayerTeams.Length == CPartyModeTeamSurvival.TeamCount)
             {
                 _PartyMode.GameData.NumPlayerTeam1 = _NumPlayerTeams[0];
                 _PartyMode.GameData.NumPlayerTeam2 = _NumPlayerTeams[1];
