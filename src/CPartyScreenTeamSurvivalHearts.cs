@@ -101,16 +101,16 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             _NumRowsUsed = 0;
             List<Guid>[] teams = new[] { _PartyMode.GameData.ProfileIdsTeam1, _PartyMode.GameData.ProfileIdsTeam2 };
 
-            for (int tix = 0; tix < teams.Length; tix++)
+            for (int teamNr = 0; teamNr < teams.Length; teamNr++)
             {
                 // Players past the eighth in a team get no row.
-                for (int i = 0; i < teams[tix].Count && i < CPartyModeTeamSurvival.MaxPlayersInTeam; i++)
+                for (int i = 0; i < teams[teamNr].Count && i < CPartyModeTeamSurvival.MaxPlayersInTeam; i++)
                 {
                     var row = _Rows[_NumRowsUsed++];
-                    row.ProfileId = teams[tix][i];
+                    row.ProfileId = teams[teamNr][i];
                     // Rows stack downward, so the third player (i = 2) is placed at y = 260 + 2 *
                     // 70 = 400.
-                    _PlaceRow(row, _ColumnX[tix], _FirstRowY + i * _RowH);
+                    _PlaceRow(row, _ColumnX[teamNr], _FirstRowY + i * _RowH);
                     row.Avatar.Texture = CBase.Profiles.GetAvatar(row.ProfileId);
                     row.Name.Text = CBase.Profiles.GetPlayerName(row.ProfileId);
                 }
@@ -236,23 +236,23 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
 
         private void _PlaceRow(CHeartsRow row, float x, float y)
         {
-            SRectF rHighlight = _Statics[_StaticRowHighlight].Rect;
-            row.Highlight.MaxRect = new SRectF(x, y, rHighlight.W, rHighlight.H, rHighlight.Z);
+            SRectF highlightRect = _Statics[_StaticRowHighlight].Rect;
+            row.Highlight.MaxRect = new SRectF(x, y, highlightRect.W, highlightRect.H, highlightRect.Z);
 
-            SRectF rAvatar = _Statics[_StaticRowAvatar].Rect;
+            SRectF avatarRect = _Statics[_StaticRowAvatar].Rect;
             // The avatar sits 8 px in from the row start and is centred vertically in the
             // highlight.
-            row.Avatar.MaxRect = new SRectF(x + 8f, y + (rHighlight.H - rAvatar.H) / 2f, rAvatar.W, rAvatar.H, rAvatar.Z);
+            row.Avatar.MaxRect = new SRectF(x + 8f, y + (highlightRect.H - avatarRect.H) / 2f, avatarRect.W, avatarRect.H, avatarRect.Z);
 
-            row.Name.X = x + rAvatar.W + 24f;
-            row.Name.Y = y + (rHighlight.H - row.Name.H) / 2f;
+            row.Name.X = x + avatarRect.W + 24f;
+            row.Name.Y = y + (highlightRect.H - row.Name.H) / 2f;
 
             // Five hearts span 5 * 46 + 4 * 10 = 270 px. Starting 280 px before the highlight's
             // right edge leaves a 10 px margin.
-            float hx = x + rHighlight.W - 280f;
+            float heartX = x + highlightRect.W - 280f;
             for (int i = 0; i < row.Hearts.Length; i++)
             {
-                row.Hearts[i].MaxRect = new SRectF(hx + i * (_HeartSize+_HeartSpace), y + (rHighlight.H - _HeartSize) / 2f, _HeartSize, _HeartSize, _Statics[_StaticHeart].Rect.Z);
+                row.Hearts[i].MaxRect = new SRectF(heartX + i * (_HeartSize+_HeartSpace), y + (highlightRect.H - _HeartSize) / 2f, _HeartSize, _HeartSize, _Statics[_StaticHeart].Rect.Z);
             }
         }
 
@@ -321,12 +321,12 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                 row.Highlight.Visible = r == _SelectedRow && !_OnButtons;
 
                 int hearts = _GetHearts(r);
-                var modColor = _Statics[_StaticHeart].Color;
+                var heartColor = _Statics[_StaticHeart].Color;
                 for (int i = 0; i < row.Hearts.Length; i++)
                 {
                     // Hearts beyond the count keep the theme colour at 20% of its alpha. With 3
                     // hearts, the first three are fully opaque.
-                    row.Hearts[i].Color = new SColorF(modColor.R, modColor.G, modColor.B, i < hearts ? modColor.A : modColor.A * _LostHeartAlpha);
+                    row.Hearts[i].Color = new SColorF(heartColor.R, heartColor.G, heartColor.B, i < hearts ? heartColor.A : heartColor.A * _LostHeartAlpha);
                 }
             }
             // Unused rows never show a highlight.
