@@ -315,52 +315,52 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
 
         private void _BuildCards()
         {
-            int card = 0;
+            int cardNr = 0;
             for (int team = 0; team < CPartyModeTeamSurvival.TeamCount; team++)
             {
                 List<CSurvivalPlayer> players = _PartyMode.GetTeam(team);
-                for (int i = 0; i < players.Count && card < _Cards.Count; i++)
+                for (int i = 0; i < players.Count && cardNr < _Cards.Count; i++)
                 {
-                    CPlayerCard c = _Cards[card++];
-                    c.Player = players[i];
+                    CPlayerCard card = _Cards[cardNr++];
+                    card.Player = players[i];
 
                     SRectF boxRect = _Statics[_StaticCardBox].Rect;
                     // Rows step down from the first row. Example: i = 2 gives Y = 265 + 2·76 =
                     // 417.
                     SRectF cardRect = new SRectF(_CardX[team], _CardFirstY + (i * _CardStep), boxRect.W, boxRect.H, boxRect.Z);
-                    c.Box.MaxRect = cardRect;
+                    card.Box.MaxRect = cardRect;
                     // The highlight frame extends 4 on every side, so it is 8 wider and 8 taller
                     // than the card.
-                    c.Active.MaxRect = new SRectF(cardRect.X - _ActiveBorder, cardRect.Y - _ActiveBorder,
+                    card.Active.MaxRect = new SRectF(cardRect.X - _ActiveBorder, cardRect.Y - _ActiveBorder,
                         cardRect.W + (2f * _ActiveBorder), cardRect.H + (2f * _ActiveBorder), _Statics[_StaticCardActive].Rect.Z);
 
                     SRectF avatarRect = _Statics[_StaticCardAvatar].Rect;
-                    c.Avatar.MaxRect = new SRectF(cardRect.X + 6f, cardRect.Y + (cardRect.H - avatarRect.H) / 2f, avatarRect.W, avatarRect.H, avatarRect.Z);
-                    c.Avatar.Texture = CBase.Profiles.GetAvatar(c.Player.ProfileId);
-                    c.Name.Text = CBase.Profiles.GetPlayerName(c.Player.ProfileId);
-                    c.Name.X = cardRect.X + avatarRect.W + 18f;
-                    c.Name.Y = cardRect.Y + (cardRect.H - c.Name.H) / 2f;
+                    card.Avatar.MaxRect = new SRectF(cardRect.X + 6f, cardRect.Y + (cardRect.H - avatarRect.H) / 2f, avatarRect.W, avatarRect.H, avatarRect.Z);
+                    card.Avatar.Texture = CBase.Profiles.GetAvatar(card.Player.ProfileId);
+                    card.Name.Text = CBase.Profiles.GetPlayerName(card.Player.ProfileId);
+                    card.Name.X = cardRect.X + avatarRect.W + 18f;
+                    card.Name.Y = cardRect.Y + (cardRect.H - card.Name.H) / 2f;
                     // 190 is the width of the full heart strip: 5 · (32 + 6).
-                    c.Name.W = cardRect.W - avatarRect.W - 30 - 190;
+                    card.Name.W = cardRect.W - avatarRect.W - 30 - 190;
 
                     // Hearts are right-aligned to StartHearts, 10 from the card's right edge.
                     // Example: 3 hearts start 3·38 + 10 = 124 left of that edge.
-                    float heartX = cardRect.X + cardRect.W - 10f - c.Player.StartHearts * (_HeartSize + _HeartSpace);
-                    for (int j = 0; j < c.Hearts.Length; j++)
+                    float heartX = cardRect.X + cardRect.W - 10f - card.Player.StartHearts * (_HeartSize + _HeartSpace);
+                    for (int j = 0; j < card.Hearts.Length; j++)
                     {
                         // Rects are laid out for all 5 slots. Slots at or above StartHearts are
                         // hidden by _UpdateCards.
-                        c.HeartRects[j] = new SRectF(heartX + j * (_HeartSize + _HeartSpace), cardRect.Y + (cardRect.H - _HeartSize) / 2f,
+                        card.HeartRects[j] = new SRectF(heartX + j * (_HeartSize + _HeartSpace), cardRect.Y + (cardRect.H - _HeartSize) / 2f,
                             _HeartSize, _HeartSize, _Statics[_StaticHeart].Rect.Z);
                         // HeartRects keeps the resting rect because the loss animation changes
                         // MaxRect.
-                        c.Hearts[j].MaxRect = c.HeartRects[j];
+                        card.Hearts[j].MaxRect = card.HeartRects[j];
                     }
                 }
             }
 
             // Unused cards lose their player, so _UpdateCards hides them.
-            for (int i = card; i < _Cards.Count; i++)
+            for (int i = cardNr; i < _Cards.Count; i++)
                 _Cards[i].Player = null;
         }
 
@@ -425,8 +425,8 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             CStatic heart = _LosingCard.Hearts[_LostHeart];
             SRectF rect = _LosingCard.HeartRects[_LostHeart];
             float scale = 1f + t;
-            float s = rect.W * scale;
-            heart.MaxRect = new SRectF(rect.X + (rect.W - s) / 2f, rect.Y + (rect.H - s) / 2f, s, s, rect.Z);
+            float size = rect.W * scale;
+            heart.MaxRect = new SRectF(rect.X + (rect.W - size) / 2f, rect.Y + (rect.H - size) / 2f, size, size, rect.Z);
             // Alpha ends at 1 - 0.82 = 0.18, the same as _LostHeartAlpha, so the animation ends in
             // the heart's static look.
             heart.Color = _WithAlpha(_Statics[_StaticHeart].Color, 1f - 0.82f * t);
@@ -485,7 +485,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
 
             // Centres the row. Example: 3 survivors take 3·110 + 2·16 = 362, so X = (RenderW -
             // 362) / 2. With no survivors the value is never used.
-            float surivorX = (CBase.Settings.GetRenderW() - survivors.Count * _SurvivorSize - (survivors.Count - 1) * _SurvivorSpace) / 2f;
+            float survivorX = (CBase.Settings.GetRenderW() - survivors.Count * _SurvivorSize - (survivors.Count - 1) * _SurvivorSpace) / 2f;
             for (int i = 0; i < _Survivors.Count; i++)
             {
                 _Survivors[i].Visible = (i < survivors.Count);
@@ -493,8 +493,8 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                     continue;
 
                 _Survivors[i].Texture = CBase.Profiles.GetAvatar(survivors[i].ProfileId);
-                _Survivors[i].MaxRect = new SRectF(surivorX, _SurvivorY, _SurvivorSize, _SurvivorSize, _Statics[_StaticCardAvatar].Rect.Z);
-                surivorX += _SurvivorSize + _SurvivorSpace;
+                _Survivors[i].MaxRect = new SRectF(survivorX, _SurvivorY, _SurvivorSize, _SurvivorSize, _Statics[_StaticCardAvatar].Rect.Z);
+                survivorX += _SurvivorSize + _SurvivorSpace;
             }
         }
 
