@@ -647,8 +647,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                     break;
 
                 case ESongSource.AllSongs:
-                    var allSongs = CBase.Songs.GetSongs();
-                    GameData.Songs.AddRange(allSongs.Where(song => song.IsGameModeAvailable(EGameMode.TR_GAMEMODE_MEDLEY)).Select(song => song.Id));
+                    GameData.Songs.AddRange(CBase.Songs.GetSongs().Where(song => song.IsGameModeAvailable(EGameMode.TR_GAMEMODE_MEDLEY)).Select(song => song.Id));
                     break;
 
                 case ESongSource.Category:
@@ -658,8 +657,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
                     // the configured sorting is restored.
                     CBase.Songs.SortSongs(GameData.Sorting, EOffOn.TR_CONFIG_ON, CBase.Config.GetIgnoreArticles(), string.Empty, EDuetOptions.NoDuets, -1);
                     CBase.Songs.SetCategory(GameData.CategoryIndex);
-                    var songs = CBase.Songs.GetVisibleSongs();
-                    GameData.Songs.AddRange(songs.Where(song => song.IsGameModeAvailable(EGameMode.TR_GAMEMODE_MEDLEY)).Select(song => song.Id));
+                    GameData.Songs.AddRange(CBase.Songs.GetVisibleSongs().Where(song => song.IsGameModeAvailable(EGameMode.TR_GAMEMODE_MEDLEY)).Select(song => song.Id));
                     CBase.Songs.SetCategory(-1);
                     CBase.Songs.SortSongs(sorting, CBase.Config.GetTabs(), CBase.Config.GetIgnoreArticles(), string.Empty, EDuetOptions.NoDuets, -1);
                     break;

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using VocaluxeLib.Menu;
 
 namespace VocaluxeLib.PartyModes.TeamSurvival
@@ -10,7 +8,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
     /// </summary>
     public class CPartyScreenTeamSurvivalNames : CMenuPartyNameSelection
     {
-        private CPartyModeTeamSurvival _PartyMode;
+        private new CPartyModeTeamSurvival _PartyMode;
 
         protected override int _ScreenVersion => 1;
 
@@ -34,8 +32,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             SetPartyModeData(CPartyModeTeamSurvival.TeamCount, _PartyMode.GameData.NumPlayerTeam1 + _PartyMode.GameData.NumPlayerTeam2,
                 new[] { _PartyMode.GameData.NumPlayerTeam1, _PartyMode.GameData.NumPlayerTeam2 });
 
-            List<Guid>[] idLists = { _PartyMode.GameData.ProfileIdsTeam1, _PartyMode.GameData.ProfileIdsTeam2 };
-            SetPartyModeProfiles(idLists);
+            SetPartyModeProfiles(new[] { _PartyMode.GameData.ProfileIdsTeam1, _PartyMode.GameData.ProfileIdsTeam2 });
         }
 
         public override void Back()

@@ -8,7 +8,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
     /// </summary>
     internal class CPartyScreenTeamSurvivalSongs : CMenuPartySongSelection
     {
-        private CPartyModeTeamSurvival _PartyMode;
+        private new CPartyModeTeamSurvival _PartyMode;
 
         protected override int _ScreenVersion => 1;
 

@@ -1,5 +1,4 @@
 using VocaluxeLib.Menu;
-using VocaluxeLib.Profile;
 
 namespace VocaluxeLib.PartyModes.TeamSurvival
 {
