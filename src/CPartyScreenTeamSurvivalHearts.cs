@@ -62,7 +62,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             // 16 rows is 2 teams of at most 8, matching the cap in OnShow. Rows are built once
             // here and reused on each show. Each row has 5 hearts, the upper limit enforced in
             // _ChangeHearts.
-            for (int i = 0; i < CPartyModeTeamSurvival.TeamCount * CPartyModeTeamSurvival.MaxPlayersInTeam; i++)
+            for (int i = 0; i < _PartyMode.MaxPlayers; i++)
             {
                 var row = new CHeartsRow
                 {

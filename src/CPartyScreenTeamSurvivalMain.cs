@@ -89,7 +89,7 @@ namespace VocaluxeLib.PartyModes.TeamSurvival
             _Cards = new List<CPlayerCard>();
             // Fixed pool of 16 cards with 5 heart slots each. _BuildCards fills them in order, so
             // players past the sixteenth and hearts past the fifth get no widget.
-            for (int i = 0; i < CPartyModeTeamSurvival.TeamCount * CPartyModeTeamSurvival.MaxPlayersInTeam; i++)
+            for (int i = 0; i < _PartyMode.MaxPlayers; i++)
             {
                 CPlayerCard card = new CPlayerCard
                 {
